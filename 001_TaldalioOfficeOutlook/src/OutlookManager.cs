@@ -42,6 +42,15 @@ namespace Taldalio.Office.Outlook
 		public static void Init(Outlook.Application app)
 		{
 			_application = app;
+			_application.OptionsPagesAdd += OnOptionPagesAdd;
+		}
+
+		/// <summary>
+		/// Adds a page of the given PropertyPage type to Outlook's Options, under the title
+		/// </summary>
+		public static void AddOptionPage(Type type, string title)
+		{
+			_optionPages.Add(new OptionPage(type, title));
 		}
 
 		/// <summary>
