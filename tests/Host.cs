@@ -1,3 +1,6 @@
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using Microsoft.Office.Interop.Outlook;
 using Taldalio.Office.Outlook;
 using Xunit;
@@ -6,16 +9,43 @@ using Xunit;
 
 namespace VDialer.Tests
 {
-	/// <summary>The one Outlook session of the test run, as Outlook hands it to the add-in.</summary>
+	/// <summary>
+	/// The one Outlook session of the test run, as Outlook hands it to the add-in, and the Vonage
+	/// stand-in, reached as the proxy of every web request.
+	/// </summary>
 	static class Host
 	{
 		public static readonly Application App = Load();
+		public static readonly StringWriter VonageLog = new StringWriter();
+
+		static Host()
+		{
+			TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+			free.Start();
+			int port = ((IPEndPoint)free.LocalEndpoint).Port;
+			free.Stop();
+			string accounts = Path.GetTempFileName();
+			File.WriteAllText(accounts, "# user password numbers\nalice secret 15550100001,15550100002\nbob pw 15550100009\n");
+			new Stubs.VonageServer(accounts, VonageLog).Start(port);
+			WebRequest.DefaultWebProxy = new WebProxy("127.0.0.1", port);
+		}
 
 		static Application Load()
 		{
 			Application app = new Application();
 			OutlookManager.Init(app);
 			return app;
+		}
+
+		/// <summary>The calls the stand-in placed since the last call of this method.</summary>
+		public static string TakeCalls()
+		{
+			lock (VonageLog)
+			{
+				string calls = VonageLog.ToString();
+				VonageLog.GetStringBuilder().Clear();
+				return calls;
+			}
 		}
 	}
 }
