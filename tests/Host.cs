@@ -2,10 +2,7 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using Microsoft.Office.Interop.Outlook;
-using Taldalio.Office.Outlook;
-using Xunit;
-
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
+using Taldalio.Office.Outlook.Addin.VDialer;
 
 namespace VDialer.Tests
 {
@@ -33,8 +30,22 @@ namespace VDialer.Tests
 		static Application Load()
 		{
 			Application app = new Application();
-			OutlookManager.Init(app);
+			new VDialerAddIn().Load(app);
 			return app;
+		}
+
+		/// <summary>A contact in the Contacts folder, with "Property=Value" settings.</summary>
+		public static ContactItem Contact(string fileAs, params string[] properties)
+		{
+			Folder contacts = (Folder)App.Session.GetDefaultFolder(OlDefaultFolders.olFolderContacts);
+			ContactItem contact = (ContactItem)contacts.Items.Add(OlItemType.olContactItem);
+			contact.FileAs = fileAs;
+			foreach (string property in properties)
+			{
+				int eq = property.IndexOf('=');
+				contact.ItemProperties[property.Substring(0, eq)].Value = property.Substring(eq + 1);
+			}
+			return contact;
 		}
 
 		/// <summary>The calls the stand-in placed since the last call of this method.</summary>

@@ -236,7 +236,7 @@ namespace Taldalio.Office.Outlook.Addin.VDialer
                 }
                 else
                 {
-                    Click2Call.VonageService = Click2Call.Service.VoiceApi;
+                    Click2Call.VonageService = Click2Call.Service.Click2Call;
                 }
             }
         }
