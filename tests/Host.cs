@@ -12,7 +12,7 @@ namespace VDialer.Tests
 	/// </summary>
 	static class Host
 	{
-		public static readonly Application App = Load();
+		public static readonly Application App;
 		public static readonly StringWriter VonageLog = new StringWriter();
 
 		static Host()
@@ -25,6 +25,7 @@ namespace VDialer.Tests
 			File.WriteAllText(accounts, "# user password numbers\nalice secret 15550100001,15550100002\nbob pw 15550100009\n");
 			new Stubs.VonageServer(accounts, VonageLog).Start(port);
 			WebRequest.DefaultWebProxy = new WebProxy("127.0.0.1", port);
+			App = Load();
 		}
 
 		static Application Load()
