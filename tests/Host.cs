@@ -31,6 +31,7 @@ namespace VDialer.Tests
 		static Application Load()
 		{
 			Application app = new Application();
+			app.Session.Categories.Add("Customers");
 			new VDialerAddIn().Load(app);
 			return app;
 		}
@@ -47,6 +48,18 @@ namespace VDialer.Tests
 				contact.ItemProperties[property.Substring(0, eq)].Value = property.Substring(eq + 1);
 			}
 			return contact;
+		}
+
+		/// <summary>Runs the message loop until the condition holds, for at most 20 seconds.</summary>
+		public static bool PumpUntil(System.Func<bool> condition)
+		{
+			System.DateTime end = System.DateTime.Now.AddSeconds(20);
+			while (!condition() && System.DateTime.Now < end)
+			{
+				System.Windows.Forms.Application.DoEvents();
+				System.Threading.Thread.Sleep(20);
+			}
+			return condition();
 		}
 
 		/// <summary>The calls the stand-in placed since the last call of this method.</summary>

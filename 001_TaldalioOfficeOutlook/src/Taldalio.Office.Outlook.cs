@@ -17,10 +17,14 @@ namespace Taldalio.Office.Outlook
 		{
 			base.OnPaintBackground(e);
 
-			// The VisualStyleRenderer constructor throws if visual styles are off, so this page
-			// needs them enabled.
-			VisualStyleRenderer renderer = new VisualStyleRenderer(VisualStyleElement.Tab.Body.Normal);
-			renderer.DrawBackground(e.Graphics, this.ClientRectangle);
+			// The tab background is drawn only where visual styles can draw it (not under Mono,
+			// where the VisualStyleRenderer constructor would throw); otherwise the plain
+			// background stays.
+			if (VisualStyleRenderer.IsSupported && VisualStyleRenderer.IsElementDefined(VisualStyleElement.Tab.Body.Normal))
+			{
+				VisualStyleRenderer renderer = new VisualStyleRenderer(VisualStyleElement.Tab.Body.Normal);
+				renderer.DrawBackground(e.Graphics, this.ClientRectangle);
+			}
 		}
 
 		protected override void OnControlAdded(ControlEventArgs e)

@@ -4,7 +4,7 @@ namespace Taldalio.Office.Outlook.Addin.VDialer
 {
 	/// <summary>
 	/// The add-in that Outlook loads: it hands Outlook to OutlookManager and adds VDialer's entries
-	/// to the contacts' context menu.
+	/// to the contacts' context menu and its page to Outlook's Options.
 	/// </summary>
 	public class VDialerAddIn : Microsoft.Office.Tools.Outlook.OutlookAddIn
 	{
@@ -25,6 +25,7 @@ namespace Taldalio.Office.Outlook.Addin.VDialer
 		private void OnStartup(object sender, EventArgs e)
 		{
 			OutlookManager.Init(Application);
+			OutlookManager.AddOptionPage(typeof(VDialerPropertyPage), Properties.Resources.PROP_PAGE_TITLE);
 			_contextMenuHandler = new VDialerContextMenuHandler(Application);
 		}
 

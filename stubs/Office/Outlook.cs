@@ -100,7 +100,7 @@ namespace Microsoft.Office.Interop.Outlook
 		{
 			DisplayName = displayName;
 			ExchangeStoreType = type;
-			StoreID = Guid.NewGuid().ToString("N").ToUpperInvariant();
+			StoreID = Folder.Id(displayName);
 			Root = new Folder(this, displayName, OlItemType.olMailItem);
 		}
 
@@ -117,12 +117,12 @@ namespace Microsoft.Office.Interop.Outlook
 
 	public class Folder : MAPIFolder
 	{
-		internal Folder(Store store, string name, OlItemType type)
+		internal Folder(Store store, string name, OlItemType type, string parentId = "")
 		{
 			Store = store;
 			Name = name;
 			DefaultItemType = type;
-			EntryID = "0000" + Guid.NewGuid().ToString("N").ToUpperInvariant();
+			EntryID = "0000" + Id(store.StoreID + parentId + "/" + name);
 			Folders = new Folders(this);
 			Items = new Items(this);
 		}
@@ -134,6 +134,12 @@ namespace Microsoft.Office.Interop.Outlook
 		public OlItemType DefaultItemType { get; private set; }
 		public Folders Folders { get; private set; }
 		public Items Items { get; private set; }
+
+		/// <summary>Ids follow from names, so that a saved id finds its folder in the next session too.</summary>
+		internal static string Id(string name)
+		{
+			return BitConverter.ToString(System.Security.Cryptography.MD5.Create().ComputeHash(System.Text.Encoding.UTF8.GetBytes(name))).Replace("-", "");
+		}
 
 		internal Folder Find(string entryId)
 		{
@@ -157,7 +163,7 @@ namespace Microsoft.Office.Interop.Outlook
 
 		public Folder Add(string Name, OlItemType Type)
 		{
-			Folder folder = new Folder(_parent.Store, Name, Type);
+			Folder folder = new Folder(_parent.Store, Name, Type, _parent.EntryID);
 			_folders.Add(folder);
 			return folder;
 		}
