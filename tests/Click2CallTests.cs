@@ -16,6 +16,7 @@ namespace VDialer.Tests
 
 			Click2CallException ex = Assert.Throws<Click2CallException>(() => Click2Call.MakeCall("alice", "wrong", "15550100002", "4420790000"));
 			Assert.Equal("001", ex.ErrorCode);
+			Assert.Equal("Invalid username or password", ex.Message);
 			Assert.Equal("", Host.TakeCalls());
 		}
 

@@ -292,7 +292,7 @@ namespace Taldalio.Services.Vonage
 			int idx = result.IndexOf(":");
 			if (idx > -1)
 			{
-				return result.Substring(idx);
+				return result.Substring(idx + 1);
 			}
 			return result;
 		}
