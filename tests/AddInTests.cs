@@ -40,15 +40,10 @@ namespace VDialer.Tests
 			Assert.True(Globals.Ribbons[with].Vonage.btnDial.Enabled);
 		}
 
-		static VDialerConfiguration FreshLoad()
-		{
-			return (VDialerConfiguration)Activator.CreateInstance(typeof(VDialerConfiguration), true);
-		}
-
 		[Fact]
 		public void SavedSettingsComeBackWithThePasswordInTheCredentialStore()
 		{
-			VDialerConfiguration config = FreshLoad();
+			VDialerConfiguration config = Host.FreshLoad();
 			config.UserName = "alice";
 			config.Password = "s3cret pass";
 			config.DisplayNumber = "+1 (555) 010-0001";
@@ -64,7 +59,7 @@ namespace VDialer.Tests
 			config.Save();
 			config.UseContactCenter = false;
 
-			VDialerConfiguration loaded = FreshLoad();
+			VDialerConfiguration loaded = Host.FreshLoad();
 
 			Assert.Equal(new object[] { "alice", "s3cret pass", "+1 (555) 010-0001", "15550100001", "1", "011", "1", false, false, false, false, true, true },
 				new object[] { loaded.UserName, loaded.Password, loaded.DisplayNumber, loaded.OwnNumber, loaded.CountryCode, loaded.InternationalPrefix,
@@ -86,7 +81,7 @@ namespace VDialer.Tests
 				key.SetValue(Resources.REG_KEY_PASSWORD, "oldpass");
 			}
 
-			VDialerConfiguration loaded = FreshLoad();
+			VDialerConfiguration loaded = Host.FreshLoad();
 
 			string user, password;
 			CredentialsInterop.ReadCredentials(Resources.CREDENTIALS_KEY, out user, out password);

@@ -50,6 +50,12 @@ namespace VDialer.Tests
 			return contact;
 		}
 
+		/// <summary>The settings as a new start of Outlook loads them.</summary>
+		public static VDialerConfiguration FreshLoad()
+		{
+			return (VDialerConfiguration)System.Activator.CreateInstance(typeof(VDialerConfiguration), true);
+		}
+
 		/// <summary>Runs the message loop until the condition holds, for at most 20 seconds.</summary>
 		public static bool PumpUntil(System.Func<bool> condition)
 		{

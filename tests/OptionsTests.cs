@@ -24,11 +24,6 @@ namespace VDialer.Tests
 			return page;
 		}
 
-		static VDialerConfiguration FreshLoad()
-		{
-			return (VDialerConfiguration)Activator.CreateInstance(typeof(VDialerConfiguration), true);
-		}
-
 		[Fact]
 		public void AppliedSettingsComeBackOnAFreshLoad()
 		{
@@ -51,7 +46,7 @@ namespace VDialer.Tests
 
 				page.Apply();
 
-				VDialerConfiguration loaded = FreshLoad();
+				VDialerConfiguration loaded = Host.FreshLoad();
 				Assert.Equal(new object[] { "carol", "pw 2", "+1 555 010 0003", "44", "00", "0", false, true, false, true, true, false },
 					new object[] { loaded.UserName, loaded.Password, loaded.DisplayNumber, loaded.CountryCode, loaded.InternationalPrefix,
 						loaded.LongDistancePrefix, loaded.IgnoreExtension, loaded.ShowDialDialog, loaded.ShowDialDialogWait,
@@ -68,14 +63,14 @@ namespace VDialer.Tests
 			using (Form options = new Form())
 			{
 				VDialerPropertyPage page = ShowPage(options);
-				string before = FreshLoad().UserName;
+				string before = Host.FreshLoad().UserName;
 				page._txtUserName.Text = before + "-changed";
 				page._txtCountryCode.Text = "4a";
 
 				page.Apply();
 
 				Assert.Equal(Resources.ERROR_NUMERIC_FIELD, page.GetError(page._txtCountryCode));
-				Assert.Equal(before, FreshLoad().UserName);
+				Assert.Equal(before, Host.FreshLoad().UserName);
 			}
 		}
 
