@@ -17,6 +17,11 @@ namespace VDialer.Tests
 
 		static Host()
 		{
+			// Each run starts with no settings and no stored login: test.runsettings gives it a home of its own.
+			string home = System.Environment.GetEnvironmentVariable("HOME");
+			if (Path.GetFileName(home) == "vdialer-tests-home" && Directory.Exists(home))
+				Directory.Delete(home, true);
+			Directory.CreateDirectory(home);
 			TcpListener free = new TcpListener(IPAddress.Loopback, 0);
 			free.Start();
 			int port = ((IPEndPoint)free.LocalEndpoint).Port;
