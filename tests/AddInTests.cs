@@ -10,7 +10,7 @@ using Xunit;
 
 namespace VDialer.Tests
 {
-	public class AddInTests
+	public class AddInTests : Hosted
 	{
 		[Fact]
 		public void ContextMenuOffersEachNumberInTypeOrder()

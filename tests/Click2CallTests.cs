@@ -3,7 +3,7 @@ using Xunit;
 
 namespace VDialer.Tests
 {
-	public class Click2CallTests
+	public class Click2CallTests : Hosted
 	{
 		[Fact]
 		public void GatewayPlacesCallOrThrowsItsErrorCode()

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace VDialer.Tests
 {
-	public class DialTests
+	public class DialTests : Hosted
 	{
 		static VDialerConfiguration Configure(bool showDialog, bool autoClose = true)
 		{

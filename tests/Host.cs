@@ -6,6 +6,15 @@ using Taldalio.Office.Outlook.Addin.VDialer;
 
 namespace VDialer.Tests
 {
+	/// <summary>Every test class derives from this, so that the session is set up before a test runs.</summary>
+	public abstract class Hosted
+	{
+		protected Hosted()
+		{
+			System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(Host).TypeHandle);
+		}
+	}
+
 	/// <summary>
 	/// The one Outlook session of the test run, as Outlook hands it to the add-in, and the Vonage
 	/// stand-in, reached as the proxy of every web request.

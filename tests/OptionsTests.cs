@@ -11,7 +11,7 @@ using Form = System.Windows.Forms.Form;
 
 namespace VDialer.Tests
 {
-	public class OptionsTests
+	public class OptionsTests : Hosted
 	{
 		/// <summary>VDialer's page as Outlook's Options shows it.</summary>
 		static VDialerPropertyPage ShowPage(Form options)

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace VDialer.Tests
 {
-	public class OutlookManagerTests
+	public class OutlookManagerTests : Hosted
 	{
 		[Fact]
 		public void JournalFoldersOfEveryStoreButPublicOnesDepthFirst()
