@@ -1,5 +1,3 @@
-using System;
-
 namespace Taldalio.Office.Outlook
 {
 	using Outlook = Microsoft.Office.Interop.Outlook;

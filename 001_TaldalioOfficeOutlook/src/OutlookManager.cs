@@ -46,7 +46,7 @@ namespace Taldalio.Office.Outlook
 		}
 
 		/// <summary>
-		/// Adds a page of the given PropertyPage type to Outlook's Options, under the title
+		/// Adds a page of the given PropertyPage type to Outlook's Options, under the given title
 		/// </summary>
 		public static void AddOptionPage(Type type, string title)
 		{
