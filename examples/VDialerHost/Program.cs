@@ -162,13 +162,14 @@ namespace VDialerHost
 
 		private void ListJournal()
 		{
+			OutlookFolderRef[] folders = OutlookManager.GetJournalFolders();
 			int count = 0;
-			foreach (OutlookFolderRef fref in OutlookManager.GetJournalFolders())
+			foreach (OutlookFolderRef fref in folders)
 				count += fref.Folder.Items.Count;
 			if (count == _journal.Items.Count)
 				return;
 			_journal.Items.Clear();
-			foreach (OutlookFolderRef fref in OutlookManager.GetJournalFolders())
+			foreach (OutlookFolderRef fref in folders)
 				foreach (JournalItem item in fref.Folder.Items)
 					_journal.Items.Add(new ListViewItem(new[] { fref.ToString(), item.Type, item.Subject, item.Companies, item.Categories,
 						item.Sensitivity == OlSensitivity.olPrivate ? "Yes" : "No", item.Body }));

@@ -20,7 +20,6 @@ namespace Microsoft.Office.Core
 	{
 		private readonly List<CommandBarControl> _controls = new List<CommandBarControl>();
 		public int Count { get { return _controls.Count; } }
-		public CommandBarControl this[object Index] { get { return _controls[(int)Index - 1]; } }
 		public IEnumerator GetEnumerator() { return _controls.GetEnumerator(); }
 
 		public CommandBarControl Add(object Type, object Id, object Parameter, object Before, object Temporary)

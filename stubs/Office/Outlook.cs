@@ -81,7 +81,6 @@ namespace Microsoft.Office.Interop.Outlook
 	public class Stores : IEnumerable
 	{
 		private readonly List<Store> _stores = new List<Store>();
-		public int Count { get { return _stores.Count; } }
 		public Store this[int index] { get { return _stores[index - 1]; } }
 		public IEnumerator GetEnumerator() { return _stores.GetEnumerator(); }
 
@@ -198,7 +197,6 @@ namespace Microsoft.Office.Interop.Outlook
 		private readonly Dictionary<string, object> _values;
 		private readonly string _name;
 		internal ItemProperty(Dictionary<string, object> values, string name) { _values = values; _name = name; }
-		public string Name { get { return _name; } }
 		public object Value
 		{
 			get { object value; return _values.TryGetValue(_name, out value) ? value : null; }
@@ -247,7 +245,6 @@ namespace Microsoft.Office.Interop.Outlook
 	public class Links : IEnumerable
 	{
 		private readonly List<object> _items = new List<object>();
-		public int Count { get { return _items.Count; } }
 		public IEnumerator GetEnumerator() { return _items.GetEnumerator(); }
 		public void Add(object Item) { _items.Add(Item); }
 	}
@@ -270,11 +267,10 @@ namespace Microsoft.Office.Interop.Outlook
 	public class Categories : IEnumerable
 	{
 		private readonly List<Category> _list = new List<Category>();
-		public int Count { get { return _list.Count; } }
 		public IEnumerator GetEnumerator() { return _list.GetEnumerator(); }
 		public Category this[object Index]
 		{
-			get { return Index is int ? _list[(int)Index - 1] : _list.Find(c => c.Name.Equals((string)Index, StringComparison.OrdinalIgnoreCase)); }
+			get { return _list.Find(c => c.Name.Equals((string)Index, StringComparison.OrdinalIgnoreCase)); }
 		}
 		public Category Add(object Name) { Category category = new Category((string)Name); _list.Add(category); return category; }
 	}
