@@ -36,7 +36,7 @@ namespace VDialer.Tests
 		[Fact]
 		public void DialogDialsTheFormattedNumberAndClosesItself()
 		{
-			Configure(true);
+			VDialerConfiguration config = Configure(true);
 			ContactInfo info = new ContactInfo(Host.Contact("Dial, Dora", "BusinessTelephoneNumber=+1 (555) 010-4000 x 9"));
 
 			new Dialer(info).Dial();
@@ -44,6 +44,25 @@ namespace VDialer.Tests
 			VDialerDialForm form = Application.OpenForms.OfType<VDialerDialForm>().Single();
 			Assert.Equal("Dial from +1 555 010 0002", form.Text);
 			Assert.True(Host.PumpUntil(() => form.IsDisposed));
+			Assert.Contains("CALL alice from 15550100002 to 15550104000", Host.TakeCalls());
+
+			// Closed by the user while a Contact Center call is still under way, the dialog lets it finish.
+			object unhandled = null;
+			System.UnhandledExceptionEventHandler record = (sender, e) => unhandled = e.ExceptionObject;
+			System.AppDomain.CurrentDomain.UnhandledException += record;
+			config.UseContactCenter = true;
+			Dialer dialer = new Dialer(info);
+			dialer.Dial();
+			form = Application.OpenForms.OfType<VDialerDialForm>().Single();
+			Assert.True(Host.PumpUntil(() => Status(form).StartsWith("Dialing")));
+			((Button)form.Controls.Find("_btnClose", true)[0]).PerformClick();
+			Assert.True(Host.PumpUntil(() => dialer.Status.Length > 0));
+			for (int i = 0; i < 10; i++, System.Threading.Thread.Sleep(20))
+				Application.DoEvents();
+			config.UseContactCenter = false;
+			System.AppDomain.CurrentDomain.UnhandledException -= record;
+			Assert.Null(unhandled);
+			Assert.False(dialer.Error, dialer.Status);
 			Assert.Contains("CALL alice from 15550100002 to 15550104000", Host.TakeCalls());
 		}
 

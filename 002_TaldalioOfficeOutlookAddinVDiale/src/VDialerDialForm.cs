@@ -85,7 +85,8 @@ namespace Taldalio.Office.Outlook.Addin.VDialer
 
         private void SetStatus(string status)
         {
-            // Once the form is closed and disposed, late updates from the worker are dropped.
+            // Once the form is closed and disposed, late updates from the worker are dropped,
+            // also when it closes between this check and the post.
             if (IsDisposed)
                 return;
 
@@ -93,7 +94,7 @@ namespace Taldalio.Office.Outlook.Addin.VDialer
             if (InvokeRequired)
             {
                 MethodInvoker d = () => SetStatus(status);
-                BeginInvoke(d);
+                try { BeginInvoke(d); } catch (InvalidOperationException) when (IsDisposed) { }
                 return;
             }
             _lblStatusText.Text = status;
@@ -107,7 +108,7 @@ namespace Taldalio.Office.Outlook.Addin.VDialer
             if (InvokeRequired)
             {
                 MethodInvoker d = () => EnableControls(enable);
-                BeginInvoke(d);
+                try { BeginInvoke(d); } catch (InvalidOperationException) when (IsDisposed) { }
                 return;
             }
             _cmbNumber.Enabled = enable;
@@ -131,17 +132,21 @@ namespace Taldalio.Office.Outlook.Addin.VDialer
         private void Dial(object o)
         {
             var index = (int) o;
-            _dialer.ContactInfo.SelectedIndex = index;
+            // Close releases _dialer while the call may still run, so the worker keeps its own reference.
+            var dialer = _dialer;
+            if (dialer == null)
+                return;
+            dialer.ContactInfo.SelectedIndex = index;
 
-            SetStatus(string.Format(CultureInfo.CurrentCulture, _statusDialing, _dialer.ContactInfo.SelectedItem));
-            _dialer.InitiateCall();
-            SetStatus(_dialer.Status);
+            SetStatus(string.Format(CultureInfo.CurrentCulture, _statusDialing, dialer.ContactInfo.SelectedItem));
+            dialer.InitiateCall();
+            SetStatus(dialer.Status);
             EnableControls(true);
 
-            if (_autoClose && !_dialer.Error)
+            if (_autoClose && !dialer.Error)
             {
-                // Closing must run on the UI thread.
-                Invoke(new MethodInvoker(() => OnBtnClose(this, null)));
+                // Closing must run on the UI thread; the user may have closed the form already.
+                try { Invoke(new MethodInvoker(() => OnBtnClose(this, null))); } catch (InvalidOperationException) when (IsDisposed) { }
             }
         }
 
