@@ -36,7 +36,7 @@ namespace VDialer.Tests
 			int port = ((IPEndPoint)free.LocalEndpoint).Port;
 			free.Stop();
 			string accounts = Path.GetTempFileName();
-			File.WriteAllText(accounts, "# user password numbers\nalice secret 15550100001,15550100002\nbob pw 15550100009\n");
+			File.WriteAllText(accounts, "# user password numbers\nalice secret 15550100001,15550100002\nbob pw 15550100009\ncarol a&b+c=d 15550100003\n");
 			new Stubs.VonageServer(accounts, VonageLog).Start(port);
 			WebRequest.DefaultWebProxy = new WebProxy("127.0.0.1", port);
 			App = Load();

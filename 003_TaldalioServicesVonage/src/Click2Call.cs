@@ -107,7 +107,7 @@ namespace Taldalio.Services.Vonage
 
 		private static Cookie Login(string username, string password)
 		{
-			string makecall = string.Format(Resources.VONAGE_CCURL_LOGIN_BODY, Uri.EscapeUriString(username), Uri.EscapeUriString(password));
+			string makecall = string.Format(Resources.VONAGE_CCURL_LOGIN_BODY, Uri.EscapeDataString(username), Uri.EscapeDataString(password));
 			HttpWebRequest webRequest = CreateRequest(Resources.VONAGE_CCURL_LOGIN, makecall);
 			HttpWebResponse webResponse = null;
 			Cookie cookie = null;
@@ -146,12 +146,16 @@ namespace Taldalio.Services.Vonage
 					// get the response
 					data = new byte[webResponse.ContentLength];
 					stream = webResponse.GetResponseStream();
-					stream.Read(data, 0, data.Length);
+					// the body may arrive in several parts, so read until all of it is in
+					int read = 0, n;
+					while (read < data.Length && (n = stream.Read(data, read, data.Length - read)) > 0)
+						read += n;
 				}
 			}
 			finally
 			{
 				if (stream != null) stream.Close();
+				if (webResponse != null) webResponse.Close();
 			}
 
 			if (data != null && data.Length > 0)
@@ -186,8 +190,8 @@ namespace Taldalio.Services.Vonage
 		private static void MakeCallCC(string username, string password, string fromNumber, string toNumber)
 		{
 			Cookie cookie = Login(username, password);
-			string checkstatus = string.Format(Resources.VONAGE_CCURL_STATUS_BODY, Uri.EscapeUriString(toNumber), Uri.EscapeUriString(fromNumber));
-			string makecall = string.Format(Resources.VONAGE_CCURL_MAKECALL, Uri.EscapeUriString(fromNumber), Uri.EscapeUriString(toNumber));
+			string checkstatus = string.Format(Resources.VONAGE_CCURL_STATUS_BODY, Uri.EscapeDataString(toNumber), Uri.EscapeDataString(fromNumber));
+			string makecall = string.Format(Resources.VONAGE_CCURL_MAKECALL, Uri.EscapeDataString(fromNumber), Uri.EscapeDataString(toNumber));
 			string result = CallService(makecall, null, cookie);
 			DateTime startTime = DateTime.Now;
 
@@ -195,7 +199,7 @@ namespace Taldalio.Services.Vonage
 			while (!IsCallComplete(result))
 			{
 				TimeSpan ts = DateTime.Now - startTime;
-				if (ts.Seconds > 10)
+				if (ts.TotalSeconds > 10)
 				{
 					throw new Click2CallException(Resources.ERROR_TIMEOUT);
 				}
@@ -299,9 +303,9 @@ namespace Taldalio.Services.Vonage
 
 		private static Uri GetUri(string method, string query, params object[] parameters)
 		{
-			// build url with query string parameters
+			// build url with escaped query string parameters
 			UriBuilder ub = new UriBuilder(method);
-			ub.Query = string.Format(query, parameters);
+			ub.Query = string.Format(query, Array.ConvertAll(parameters, p => (object)Uri.EscapeDataString(Convert.ToString(p))));
 			return ub.Uri;
 		}
 
