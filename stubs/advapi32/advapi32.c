@@ -1,7 +1,8 @@
 /* Stand-in for the Windows credential store: advapi32.dll's CredWriteW, CredReadW and CredFree.
    Built as libadvapi32.so, which Mono loads for the add-in's DllImport of advapi32.dll when it lies
    beside the assemblies. Each credential is kept by type and target name in a file of its own under
-   ~/.vdialer-credentials. The CREDENTIAL layout is the add-in's (002 src/Interop/Credential.cs). */
+   ~/.vdialer-credentials. The CREDENTIAL layout is the add-in's
+   (Taldalio.Office.Outlook.Addin.VDialer/src/Interop/Credential.cs). */
 #include <errno.h>
 #include <stdint.h>
 #include <stdio.h>
