@@ -107,8 +107,8 @@ namespace Taldalio.Services.Vonage
 
 		private static Cookie Login(string username, string password)
 		{
-			string makecall = string.Format(Resources.VONAGE_CCURL_LOGIN_BODY, Uri.EscapeDataString(username), Uri.EscapeDataString(password));
-			HttpWebRequest webRequest = CreateRequest(Resources.VONAGE_CCURL_LOGIN, makecall);
+			string login = string.Format(Resources.VONAGE_CCURL_LOGIN_BODY, Uri.EscapeDataString(username), Uri.EscapeDataString(password));
+			HttpWebRequest webRequest = CreateRequest(Resources.VONAGE_CCURL_LOGIN, login);
 			HttpWebResponse webResponse = null;
 			Cookie cookie = null;
 			try
@@ -251,11 +251,11 @@ namespace Taldalio.Services.Vonage
 		private static string[] TryFormat(string[] numbers)
 		{
 			// get country code from current settings
-			string culture = RegionInfo.CurrentRegion.TwoLetterISORegionName;
+			string region = RegionInfo.CurrentRegion.TwoLetterISORegionName;
 			try
 			{
 				// lookup resource based on country code
-				string fmt = Resources.ResourceManager.GetString("PHONE_NUMBER_FMT_" + culture);
+				string fmt = Resources.ResourceManager.GetString("PHONE_NUMBER_FMT_" + region);
 				string[] nums = new string[numbers.Length];
 
 				if (string.IsNullOrEmpty(fmt))

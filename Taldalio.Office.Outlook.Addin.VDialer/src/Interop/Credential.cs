@@ -28,23 +28,23 @@ namespace Taldalio.Office.Outlook.Addin.VDialer.Interop
 
         internal static CREDENTIAL CreateCredential(string key, string username, string password, CRED_TYPE type, CRED_PERSIST persist)
         {
-            CREDENTIAL _credential = new CREDENTIAL();
+            CREDENTIAL credential = new CREDENTIAL();
             // The blob size counts UTF-16 bytes without a terminator, e.g. "abc" gives 6. It must
             // match the Unicode buffer allocated for the password below.
             byte[] credBlob = Encoding.Unicode.GetBytes(password);
-            _credential.AttributeCount = 0;
-            _credential.Attributes = IntPtr.Zero;
-            _credential.Comment = IntPtr.Zero;
-            _credential.TargetAlias = IntPtr.Zero;
-            _credential.Type = type;
-            _credential.Persist = (UInt32)persist;
-            _credential.CredentialBlobSize = (uint)credBlob.Length;
+            credential.AttributeCount = 0;
+            credential.Attributes = IntPtr.Zero;
+            credential.Comment = IntPtr.Zero;
+            credential.TargetAlias = IntPtr.Zero;
+            credential.Type = type;
+            credential.Persist = (UInt32)persist;
+            credential.CredentialBlobSize = (uint)credBlob.Length;
             // These three buffers are unmanaged COM task memory. Whoever receives the struct owns
             // them and must release each with Marshal.FreeCoTaskMem.
-            _credential.TargetName = Marshal.StringToCoTaskMemUni(key);
-            _credential.CredentialBlob = Marshal.StringToCoTaskMemUni(password);
-            _credential.UserName = Marshal.StringToCoTaskMemUni(username);
-            return _credential;
+            credential.TargetName = Marshal.StringToCoTaskMemUni(key);
+            credential.CredentialBlob = Marshal.StringToCoTaskMemUni(password);
+            credential.UserName = Marshal.StringToCoTaskMemUni(username);
+            return credential;
         }
     }
 }
