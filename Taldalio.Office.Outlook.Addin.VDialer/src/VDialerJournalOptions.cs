@@ -25,19 +25,19 @@ namespace Taldalio.Office.Outlook.Addin.VDialer
             string folderId;
             // The key may be absent before the first Save; the GetRegistry helpers receive it as
             // opened here.
-            using (RegistryKey key = Registry.CurrentUser.OpenSubKey(Taldalio.Office.Outlook.Addin.VDialer.Properties.Resources.REG_KEY_JOURNAL))
+            using (RegistryKey key = Registry.CurrentUser.OpenSubKey(Properties.Resources.REG_KEY_JOURNAL))
             {
-                _useDefaultFolder = VDialerConfiguration.GetRegistryBoolValue(key, Taldalio.Office.Outlook.Addin.VDialer.Properties.Resources.REG_KEY_JOURNAL_DEFAULT_FOLDER);
-                folderId = VDialerConfiguration.GetRegistryStringValue(key, Taldalio.Office.Outlook.Addin.VDialer.Properties.Resources.REG_KEY_JOURNAL_FOLDER);
-                _subject = VDialerConfiguration.GetRegistryStringValue(key, Taldalio.Office.Outlook.Addin.VDialer.Properties.Resources.REG_KEY_JOURNAL_SUBJECT);
-                _entryType = VDialerConfiguration.GetRegistryStringValue(key, Taldalio.Office.Outlook.Addin.VDialer.Properties.Resources.REG_KEY_JOURNAL_ENTRY_TYPE);
-                _category = VDialerConfiguration.GetRegistryStringValue(key, Taldalio.Office.Outlook.Addin.VDialer.Properties.Resources.REG_KEY_JOURNAL_CATEGORY);
-                _linkContact = VDialerConfiguration.GetRegistryBoolValue(key, Taldalio.Office.Outlook.Addin.VDialer.Properties.Resources.REG_KEY_JOURNAL_LINK_CONTACT);
-                _copyCompany = VDialerConfiguration.GetRegistryBoolValue(key, Taldalio.Office.Outlook.Addin.VDialer.Properties.Resources.REG_KEY_JOURNAL_COPY_COMPANY);
-                _markPrivate = VDialerConfiguration.GetRegistryBoolValue(key, Taldalio.Office.Outlook.Addin.VDialer.Properties.Resources.REG_KEY_JOURNAL_MARK_PRIVATE);
+                _useDefaultFolder = VDialerConfiguration.GetRegistryBoolValue(key, Properties.Resources.REG_KEY_JOURNAL_DEFAULT_FOLDER);
+                folderId = VDialerConfiguration.GetRegistryStringValue(key, Properties.Resources.REG_KEY_JOURNAL_FOLDER);
+                _subject = VDialerConfiguration.GetRegistryStringValue(key, Properties.Resources.REG_KEY_JOURNAL_SUBJECT);
+                _entryType = VDialerConfiguration.GetRegistryStringValue(key, Properties.Resources.REG_KEY_JOURNAL_ENTRY_TYPE);
+                _category = VDialerConfiguration.GetRegistryStringValue(key, Properties.Resources.REG_KEY_JOURNAL_CATEGORY);
+                _linkContact = VDialerConfiguration.GetRegistryBoolValue(key, Properties.Resources.REG_KEY_JOURNAL_LINK_CONTACT);
+                _copyCompany = VDialerConfiguration.GetRegistryBoolValue(key, Properties.Resources.REG_KEY_JOURNAL_COPY_COMPANY);
+                _markPrivate = VDialerConfiguration.GetRegistryBoolValue(key, Properties.Resources.REG_KEY_JOURNAL_MARK_PRIVATE);
 
-                _autosave = VDialerConfiguration.GetRegistryBoolValue(key, Taldalio.Office.Outlook.Addin.VDialer.Properties.Resources.REG_KEY_JOURNAL_AUTOSAVE);
-                _openForm = VDialerConfiguration.GetRegistryBoolValue(key, Taldalio.Office.Outlook.Addin.VDialer.Properties.Resources.REG_KEY_JOURNAL_OPENFORM);
+                _autosave = VDialerConfiguration.GetRegistryBoolValue(key, Properties.Resources.REG_KEY_JOURNAL_AUTOSAVE);
+                _openForm = VDialerConfiguration.GetRegistryBoolValue(key, Properties.Resources.REG_KEY_JOURNAL_OPENFORM);
 
             }
             // A stored folder id is ignored when the default-folder flag is set, so turning that
@@ -124,23 +124,23 @@ namespace Taldalio.Office.Outlook.Addin.VDialer
         public void Save()
         {
             // Creates the key when missing, unlike the constructor, which only opens it.
-            using (RegistryKey key = VDialerConfiguration.GetOrCreateKey(Taldalio.Office.Outlook.Addin.VDialer.Properties.Resources.REG_KEY_JOURNAL))
+            using (RegistryKey key = VDialerConfiguration.GetOrCreateKey(Properties.Resources.REG_KEY_JOURNAL))
             {
                 // An empty folder id is written when the default folder is in use or none is set,
                 // which the constructor reads back as no folder.
                 string folderId = (_folder == null || _useDefaultFolder) ? string.Empty : _folder.Id;
-                VDialerConfiguration.SetRegistryBoolValue(key, Taldalio.Office.Outlook.Addin.VDialer.Properties.Resources.REG_KEY_JOURNAL_DEFAULT_FOLDER, _useDefaultFolder);
-                VDialerConfiguration.SetRegistryStringValue(key, Taldalio.Office.Outlook.Addin.VDialer.Properties.Resources.REG_KEY_JOURNAL_FOLDER, folderId);
-                VDialerConfiguration.SetRegistryStringValue(key, Taldalio.Office.Outlook.Addin.VDialer.Properties.Resources.REG_KEY_JOURNAL_SUBJECT, _subject);
-                VDialerConfiguration.SetRegistryStringValue(key, Taldalio.Office.Outlook.Addin.VDialer.Properties.Resources.REG_KEY_JOURNAL_ENTRY_TYPE, _entryType);
-                VDialerConfiguration.SetRegistryStringValue(key, Taldalio.Office.Outlook.Addin.VDialer.Properties.Resources.REG_KEY_JOURNAL_CATEGORY, _category);
-                VDialerConfiguration.SetRegistryBoolValue(key, Taldalio.Office.Outlook.Addin.VDialer.Properties.Resources.REG_KEY_JOURNAL_LINK_CONTACT, _linkContact);
-                VDialerConfiguration.SetRegistryBoolValue(key, Taldalio.Office.Outlook.Addin.VDialer.Properties.Resources.REG_KEY_JOURNAL_COPY_COMPANY, _copyCompany);
-                VDialerConfiguration.SetRegistryBoolValue(key, Taldalio.Office.Outlook.Addin.VDialer.Properties.Resources.REG_KEY_JOURNAL_MARK_PRIVATE, _markPrivate);
-                VDialerConfiguration.SetRegistryBoolValue(key, Taldalio.Office.Outlook.Addin.VDialer.Properties.Resources.REG_KEY_JOURNAL_OPENFORM, _openForm);
+                VDialerConfiguration.SetRegistryBoolValue(key, Properties.Resources.REG_KEY_JOURNAL_DEFAULT_FOLDER, _useDefaultFolder);
+                VDialerConfiguration.SetRegistryStringValue(key, Properties.Resources.REG_KEY_JOURNAL_FOLDER, folderId);
+                VDialerConfiguration.SetRegistryStringValue(key, Properties.Resources.REG_KEY_JOURNAL_SUBJECT, _subject);
+                VDialerConfiguration.SetRegistryStringValue(key, Properties.Resources.REG_KEY_JOURNAL_ENTRY_TYPE, _entryType);
+                VDialerConfiguration.SetRegistryStringValue(key, Properties.Resources.REG_KEY_JOURNAL_CATEGORY, _category);
+                VDialerConfiguration.SetRegistryBoolValue(key, Properties.Resources.REG_KEY_JOURNAL_LINK_CONTACT, _linkContact);
+                VDialerConfiguration.SetRegistryBoolValue(key, Properties.Resources.REG_KEY_JOURNAL_COPY_COMPANY, _copyCompany);
+                VDialerConfiguration.SetRegistryBoolValue(key, Properties.Resources.REG_KEY_JOURNAL_MARK_PRIVATE, _markPrivate);
+                VDialerConfiguration.SetRegistryBoolValue(key, Properties.Resources.REG_KEY_JOURNAL_OPENFORM, _openForm);
                 // Writes the raw auto-save field, not the AutoSave property, so the user's choice
                 // survives while OpenForm is off.
-                VDialerConfiguration.SetRegistryBoolValue(key, Taldalio.Office.Outlook.Addin.VDialer.Properties.Resources.REG_KEY_JOURNAL_AUTOSAVE, _autosave);
+                VDialerConfiguration.SetRegistryBoolValue(key, Properties.Resources.REG_KEY_JOURNAL_AUTOSAVE, _autosave);
                 key.Close();
             }
         }

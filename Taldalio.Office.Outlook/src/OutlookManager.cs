@@ -79,8 +79,7 @@ namespace Taldalio.Office.Outlook
 
 			foreach(OptionPage opt in _optionPages)
 			{
-				Outlook.PropertyPage page =  opt.Page;
-				pages.Add(page, opt.Title);
+				pages.Add(opt.Page, opt.Title);
 			}
 		}
 
@@ -139,7 +138,7 @@ namespace Taldalio.Office.Outlook
 			if(jfolder == null)
 				return null;
 			// Built with store and folder names, so ToString shows readable text.
-			return new OutlookFolderRef((jfolder).StoreID, jfolder.Store.DisplayName, jfolder.EntryID, jfolder.Name);
+			return new OutlookFolderRef(jfolder.StoreID, jfolder.Store.DisplayName, jfolder.EntryID, jfolder.Name);
 		}
 
 		public static Outlook.JournalItem CreateJournal()
